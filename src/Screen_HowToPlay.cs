@@ -1,0 +1,53 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Storage;
+
+namespace PuzzleFighter
+{
+    class Screen_HowToPlay
+    {
+        bool complete;
+        Texture2D credits;
+        public Screen_HowToPlay(ContentManager Content)
+        {
+            this.complete = false;
+            // The image is loaded once here; reset only clears the flag, so the screen can be
+            // shown again without loading it again.
+            this.credits = Content.Load<Texture2D>("Backgrounds\\HowToPlay");
+        }
+
+        public bool isComplete()
+        {
+            return this.complete;
+        }
+
+        public void reset()
+        {
+            this.complete = false;
+        }
+
+        public void Draw(SpriteBatch spriteBatch)
+        {
+            spriteBatch.Draw(this.credits, new Vector2(0), null, Color.White,
+                0, new Vector2(0), 1, SpriteEffects.None, 1);
+        }
+
+        public void Update(GameTime gameTime)
+        {
+            // A face button pressed on any of the four controllers closes the screen.
+            for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
+            {
+                if (GamePad.GetState(i).Buttons.B == ButtonState.Pressed
+                    || GamePad.GetState(i).Buttons.X == ButtonState.Pressed
+                    || GamePad.GetState(i).Buttons.Y == ButtonState.Pressed
+                    || GamePad.GetState(i).Buttons.A == ButtonState.Pressed)
+                {
+                    this.complete = true;
+                }
+            }
+        }
+    }
+}
