@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
 using System.Threading;
-using Microsoft.Xna.Avatar;
 
 namespace PuzzleFighter
 {
