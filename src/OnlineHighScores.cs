@@ -36,6 +36,15 @@ namespace PuzzleFighter
             // If loading cannot start, the player is asked to pick a storage location again.
             if (!st.StartLoading())
                 st.ReselectStorage();
+
+            nw = Network.Attach(root, false /*debug*/);
+
+            nw.GamerJoined += nw_GamerJoined;
+            nw.GamerLeft += nw_GamerLeft;
+            nw.TryingConnection += nw_TryingConnection;
+            nw.SessionEstablished += nw_SessionEstablished;
+            nw.SessionDisconnected += nw_SessionDisconnected;
+            networkAttached = true;
         }
 
         /// <summary>

@@ -193,6 +193,21 @@ namespace PuzzleFighter
 
         public void saveScores()
         {
+            // the storage device is asked for through the guide once per player
+            if (device == null)
+                device = Guide.EndShowStorageDeviceSelector(Guide.BeginShowStorageDeviceSelector(playerIndex, null, null));
+
+            Player_Score playerScore = loadScores(device);
+            if (playerScore == null)
+                playerScore = new Player_Score();
+
+            // count this match as a win or a loss
+            if (isAlive())
+                playerScore.totalWins++;
+            else
+                playerScore.totalLosses++;
+
+            playerScore.SaveScores(device);
         }
 
         // return if the player is alive
