@@ -77,14 +77,11 @@ namespace PuzzleFighter.Tests
         public void Choose(int entry, bool extras = false)
         {
             Tap("One", "Start");
-            Tap("One", "Down");
+            for (int i = 0; i < (extras ? 4 : 0); i++)
+                Tap("One", "Down");
             if (extras)
-            {
-                for (int i = 1; i < 4; i++)
-                    Tap("One", "Down");
                 Tap("One", "A");
-            }
-            for (int i = extras ? 0 : 1; i < entry; i++)
+            for (int i = 0; i < entry; i++)
                 Tap("One", "Down");
             Tap("One", "A");
         }

@@ -1,0 +1,119 @@
+using Xunit;
+
+namespace PuzzleFighter.Tests
+{
+    public class ExtrasTests
+    {
+        static GameRun AtTitle(string signin = "signin One Alice")
+        {
+            GameRun run = new GameRun();
+            run.Play(signin + "\nuntil Press Start\nwait 20");
+            return run;
+        }
+
+        static CuBlocks.ScreenState Screen(GameRun run)
+        {
+            return run.Field<CuBlocks.ScreenState>(run.Game, "mCurrentScreen");
+        }
+
+        [Fact]
+        public void HowToPlayAndCreditsStayUntilAFaceButton()
+        {
+            using (GameRun run = AtTitle())
+            {
+                run.Choose(3);
+                run.Play("wait 300");
+                Assert.Equal(CuBlocks.ScreenState.HowToPlay, Screen(run));
+                run.Tap("One", "X");
+                run.Until("CuBlocks | Press Start");
+            }
+            using (GameRun run = AtTitle())
+            {
+                run.Choose(4, extras: true);
+                run.Play("wait 300");
+                Assert.Equal(CuBlocks.ScreenState.Credits, Screen(run));
+                run.Tap("One", "B");
+                run.Until("CuBlocks | Press Start");
+            }
+        }
+
+        [Fact]
+        public void ScreenSizeShrinksByFivePercentAndWrapsBelowThreeQuarters()
+        {
+            using (GameRun run = AtTitle())
+            {
+                run.Choose(0, extras: true);
+                for (int i = 0; i < 4; i++)
+                    run.Tap("One", "A");
+                run.Play("until Screen Size: 0.95\nuntil Screen Size: 0.9\nuntil Screen Size: 0.8\nuntil Screen Size: 0.7\nuntil Screen Size: 1");
+            }
+        }
+
+        [Fact]
+        public void ScreensaverRunsTheGridUntilAFaceButton()
+        {
+            using (GameRun run = AtTitle())
+            {
+                run.Choose(1, extras: true);
+                run.Play("wait 600");
+                Assert.Equal(CuBlocks.ScreenState.Screensaver, Screen(run));
+                run.Tap("One", "Y");
+                run.Play("wait 1");
+                Assert.Equal(CuBlocks.ScreenState.Title, Screen(run));
+            }
+        }
+
+        [Fact]
+        public void GalleryChangesTheBackgroundEveryTenSecondsUntilB()
+        {
+            using (GameRun run = AtTitle())
+            {
+                Background background = run.Field<Background>(run.Game, "background");
+                run.Choose(2, extras: true);
+                run.Until("www.scenicprints.example / All images copyright Scenic Prints.");
+                int first = run.Field<int>(background, "currentBackgroundNo");
+                run.Play("wait 600");
+                int second = run.Field<int>(background, "currentBackgroundNo");
+                Assert.Equal((first + 1) % 8, second);
+                run.Play("wait 600");
+                Assert.Equal((second + 1) % 8, run.Field<int>(background, "currentBackgroundNo"));
+                run.Tap("One", "B");
+                run.Until("CuBlocks | Press Start");
+            }
+        }
+
+        [Fact]
+        public void RecommendComposesForLiveAndWarnsALocalProfile()
+        {
+            using (GameRun run = AtTitle())
+            {
+                run.Choose(3, extras: true);
+                run.Until("guide: compose message from Alice: Hi, I've just been playing CuBlocks");
+            }
+            using (GameRun run = AtTitle("signin One Bob local"))
+            {
+                run.Choose(3, extras: true);
+                run.Until("guide: message box \"Live Profile Required\"");
+                Assert.DoesNotContain("compose", run.Output);
+            }
+        }
+
+        [Fact]
+        public void UnlockAsksForMarketplaceMessageBoxOrSignIn()
+        {
+            using (GameRun run = AtTitle())
+            {
+                run.Tap("One", "Start");
+                run.Until("CuBlocks | Unlock ($1) | Select | Close");
+                run.Tap("One", "X");
+                run.Until("guide: marketplace for Alice");
+                run.Play("signin One Bob local\nwait 70");
+                run.Tap("One", "X");
+                run.Until("guide: message box \"Live Profile Required\"");
+                run.Play("signout One\nwait 70");
+                run.Tap("One", "X");
+                run.Until("guide: sign in");
+            }
+        }
+    }
+}
