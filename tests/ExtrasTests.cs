@@ -63,6 +63,16 @@ namespace PuzzleFighter.Tests
             }
         }
 
+        /// <summary>
+        /// The next background loads on its own thread; this gives it a moment to finish.
+        /// </summary>
+        static int Loaded(GameRun run, Background background, int expected)
+        {
+            for (int i = 0; i < 200 && run.Field<int>(background, "currentBackgroundNo") != expected; i++)
+                System.Threading.Thread.Sleep(10);
+            return run.Field<int>(background, "currentBackgroundNo");
+        }
+
         [Fact]
         public void GalleryChangesTheBackgroundEveryTenSecondsUntilB()
         {
@@ -73,10 +83,9 @@ namespace PuzzleFighter.Tests
                 run.Until("www.scenicprints.example / All images copyright Scenic Prints.");
                 int first = run.Field<int>(background, "currentBackgroundNo");
                 run.Play("wait 600");
-                int second = run.Field<int>(background, "currentBackgroundNo");
-                Assert.Equal((first + 1) % 8, second);
+                Assert.Equal((first + 1) % 8, Loaded(run, background, (first + 1) % 8));
                 run.Play("wait 600");
-                Assert.Equal((second + 1) % 8, run.Field<int>(background, "currentBackgroundNo"));
+                Assert.Equal((first + 2) % 8, Loaded(run, background, (first + 2) % 8));
                 run.Tap("One", "B");
                 run.Until("CuBlocks | Press Start");
             }

@@ -56,7 +56,12 @@ namespace PuzzleFighter.Tests
         public void Until(string text, int maxFrames = 5000)
         {
             for (int i = 0; i < maxFrames && !Output.Substring(mark).Contains(text); i++)
+            {
                 Game.Tick();
+                // The game loads players and backgrounds on threads of its own: give them time.
+                if (i % 10 == 0)
+                    System.Threading.Thread.Sleep(1);
+            }
             int at = Output.IndexOf(text, mark, StringComparison.Ordinal);
             Assert.True(at >= 0, "never printed: " + text + "\n" + Output.Substring(mark));
             mark = at + text.Length;
