@@ -54,5 +54,19 @@ namespace PuzzleFighter.Tests
                 Assert.Equal(100, match.getPlayer2().getLife());
             }
         }
+
+        [Fact]
+        public void BOnTheVersusScreenClearsBothPanelsAndReturnsToTheTitle()
+        {
+            using (GameRun run = new GameRun())
+            {
+                run.Play("signin One Alice\nuntil Press Start\nwait 20");
+                run.Choose(1);
+                run.Until("Alice / ");
+                run.Tap("One", "B");
+                run.Until("Vs | Press 'A' to Join | Press 'A' to Join");
+                run.Until("CuBlocks | Press Start");
+            }
+        }
     }
 }
