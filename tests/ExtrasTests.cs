@@ -7,7 +7,7 @@ namespace PuzzleFighter.Tests
         static GameRun AtTitle(string signin = "signin One Alice")
         {
             GameRun run = new GameRun();
-            run.Play(signin + "\nuntil Press Start\nwait 20");
+            run.ToTitle(signin);
             return run;
         }
 

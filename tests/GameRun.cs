@@ -68,6 +68,22 @@ namespace PuzzleFighter.Tests
         }
 
         /// <summary>
+        /// Signs the gamers in and waits on the title until its fade-in is over and it takes input.
+        /// </summary>
+        public void ToTitle(string signins = "signin One Alice")
+        {
+            Play(signins + "\nuntil Press Start\nwait 20");
+        }
+
+        /// <summary>
+        /// Pushes pad One's left stick up (1) or down (-1) and lets it go, a few frames each.
+        /// </summary>
+        public void Flick(int y)
+        {
+            Play("stick One 0 " + y + "\nwait 3\nstick One 0 0\nwait 3");
+        }
+
+        /// <summary>
         /// Presses and releases the buttons with a few frames between.
         /// </summary>
         public void Tap(string pad, string buttons)

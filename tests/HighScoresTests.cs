@@ -40,7 +40,7 @@ namespace PuzzleFighter.Tests
             SaveOneScore();
             using (GameRun run = new GameRun(keepSaves: true))
             {
-                run.Play("signin One Alice\nuntil Press Start\nwait 20");
+                run.ToTitle();
                 run.Choose(2);
                 run.Until("High Scores | Rank | Player | Date | Round | Score | 1 | Stinky Badger");
                 Assert.EndsWith("| 10 | Stinky Badger | " + System.DateTime.Now.ToShortDateString() + " | 0 | 250\n", run.Output);
@@ -48,7 +48,8 @@ namespace PuzzleFighter.Tests
                 run.Tap("One", "Down");
                 run.Until("Score | 2 | ");
                 run.Until("| 11 | Stinky Badger");
-                run.Play("stick One 0 1\nwait 3\nstick One 0 0\nwait 3\nuntil Score | 1 | ");
+                run.Flick(1);
+                run.Until("Score | 1 | ");
                 run.Tap("One", "Y");
                 run.Until("CuBlocks | Press Start");
             }

@@ -6,7 +6,7 @@ namespace PuzzleFighter.Tests
     {
         static void StartSinglePlayer(GameRun run)
         {
-            run.Play("signin One Alice\nuntil Press Start\nwait 20");
+            run.ToTitle();
             run.Choose(0);
             run.Play("until GO\nwait 100");
         }
@@ -47,7 +47,7 @@ namespace PuzzleFighter.Tests
             }
             using (GameRun run = new GameRun())
             {
-                run.Play("signin One Alice\nuntil Press Start\nwait 20");
+                run.ToTitle();
                 run.Choose(1);
                 run.Play("until Alice / \nsignout One\nuntil CuBlocks | Press Start");
             }

@@ -37,14 +37,14 @@ namespace PuzzleFighter.Tests
         {
             using (GameRun run = new GameRun())
             {
-                run.Play("signin One Alice\nuntil Press Start\nwait 20");
+                run.ToTitle();
                 run.Choose(0);
                 run.Play("until Loading...\nuntil GET READY\nuntil GO\nwait 150");
                 Assert.Matches(@": 0 \| Wait \| \d+/4\n$", run.Output);
                 run.Tap("One", "A");
                 run.Until(" | 9 | ");
                 run.Tap("One", "Right");
-                run.Play("stick One 0 -1\nwait 3\nstick One 0 0\nwait 3");
+                run.Flick(-1);
                 Grid grid = run.Field<Screen_SinglePlayer>(run.Game, "singlePlayer").getPlayer().getGrid();
                 Assert.Equal(1, grid.cursor.getGridPos().X);
                 Assert.Equal(1, grid.cursor.getGridPos().Y);

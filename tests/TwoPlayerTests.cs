@@ -10,7 +10,7 @@ namespace PuzzleFighter.Tests
         /// </summary>
         internal static Screen_Game StartMatch(GameRun run)
         {
-            run.Play("signin One Alice\nsignin Two Bob\nuntil Press Start\nwait 20");
+            run.ToTitle("signin One Alice\nsignin Two Bob");
             run.Choose(1);
             run.Until("Alice / ");
             run.Tap("Two", "A");
@@ -60,7 +60,7 @@ namespace PuzzleFighter.Tests
         {
             using (GameRun run = new GameRun())
             {
-                run.Play("signin One Alice\nuntil Press Start\nwait 20");
+                run.ToTitle();
                 run.Choose(1);
                 run.Until("Alice / ");
                 run.Tap("One", "B");

@@ -42,14 +42,12 @@ namespace CustomAvatarAnimation
 
     public class CustomAvatarAnimationPlayer : IAvatarAnimation
     {
-        readonly string name;
         readonly TimeSpan length;
         readonly IList<Keyframe> keyframes;
         TimeSpan position;
 
         public CustomAvatarAnimationPlayer(string name, TimeSpan length, IList<Keyframe> keyframes)
         {
-            this.name = name;
             this.length = length;
             this.keyframes = keyframes;
         }

@@ -75,15 +75,13 @@ namespace Highscores2
         public bool StartLoading()
         {
             string path = FilePath();
-            List<Highscore> read = new List<Highscore>();
+            table.Clear();
             if (File.Exists(path))
                 foreach (XElement row in XDocument.Load(path).Root.Elements("Highscore"))
-                    read.Add(new Highscore(DateTime.Parse((string)row.Attribute("Date"), null, System.Globalization.DateTimeStyles.RoundtripKind),
+                    table.Add(new Highscore(DateTime.Parse((string)row.Attribute("Date"), null, System.Globalization.DateTimeStyles.RoundtripKind),
                         (string)row.Attribute("Gamertag"), (string)row.Attribute("Gametype"), (int)row.Attribute("Score"),
                         (int)row.Attribute("Statistic"), (string)row.Attribute("Data")));
-            table.Clear();
-            table.AddRange(read);
-            if (read.Count > 0 && HighscoresChanged != null)
+            if (table.Count > 0 && HighscoresChanged != null)
                 HighscoresChanged(this, EventArgs.Empty);
             if (LoadComplete != null)
                 LoadComplete(this, EventArgs.Empty);

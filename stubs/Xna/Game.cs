@@ -165,7 +165,7 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Update(GameTime gameTime)
         {
-            foreach (IGameComponent component in new Collection<IGameComponent>(Components))
+            foreach (IGameComponent component in Components)
                 if (component is GameComponent)
                     ((GameComponent)component).Update(gameTime);
         }
