@@ -130,6 +130,8 @@ namespace PuzzleFighter
                 facing = 90; // facing left
             }
             blendedAnimation = new AvatarBlendedAnimation(idleAnimation);
+            // the renderer of the last round is released before a new one is built
+            avatarRenderer.Dispose();
             setUpAvatar(ownerIn);
             
         }

@@ -46,7 +46,7 @@ namespace PuzzleFighter
         Avatar avatar;
         Stance currentStance, nextStance, prevNextStance;
         Thread loadAvatarThread;
-        bool player1, left, AvatarLoaded, profileLoaded, vibrate;
+        bool player1, left, AvatarLoaded, profileLoaded, profileRequested, vibrate;
         CuBlocks Owner;
         StorageDevice device;
 
@@ -116,9 +116,9 @@ namespace PuzzleFighter
             // reset the stances
             currentStance = Stance.Open;
             nextStance = Stance.Open;
-            // Starting at Draw, which differs from nextStance, makes the first setNextStance call
-            // set the cursor colour even when the scores start level at Open.
-            prevNextStance = Stance.Draw;
+            // Starting at Open, the stance of the red cursor the grid starts with, makes the first
+            // setNextStance call recolour the cursor whenever its stance is not Open.
+            prevNextStance = Stance.Open;
 
             // load up thegamer profile
             loadProfile();
@@ -134,6 +134,7 @@ namespace PuzzleFighter
 
             //Indicate whether the it's drawn on left side or right side
             left = leftSide;
+            player1 = leftSide;
 
             //Sets the Storage device to null
             device = null;
@@ -237,14 +238,18 @@ namespace PuzzleFighter
 
             // the file was found, read the current highscore data from it
             FileStream file = File.Open(filePath, FileMode.Open, FileAccess.Read);
-            XmlSerializer serializer = new XmlSerializer(typeof(Player_Score));
-            Player_Score playerScore = (Player_Score)serializer.Deserialize(file);
-            file.Close();
-            // The container is disposed on both paths; if deserialisation throws, the file and
-            // container stay open.
-            container.Dispose();
-
-            return playerScore;
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(Player_Score));
+                Player_Score playerScore = (Player_Score)serializer.Deserialize(file);
+                return playerScore;
+            }
+            finally
+            {
+                // The file and the container are closed also when deserialisation throws.
+                file.Close();
+                container.Dispose();
+            }
         }
 
         #endregion  Save/loadHighScore
@@ -257,8 +262,12 @@ namespace PuzzleFighter
             // The flag is written by the profile callback on another thread; the loop polls it
             // with Sleep(0) instead of waiting on an event.
             while(profileLoaded == false)
+            {
+                // asks for the profile once the Guide no longer keeps it from being asked for
+                loadProfile();
                 // yield to other thread
                 Thread.Sleep(0);
+            }
 
             // Runs on the background thread; callers must check stillLoading() before touching the
             // avatar, because getAvatar, attacking, isAttacked and Reset dereference it.
@@ -364,11 +373,11 @@ namespace PuzzleFighter
         // load this gamers profile if possible
         void loadProfile()
         {
-            if (profile == null && !Guide.IsVisible)
+            if (profile == null && !profileRequested && !Guide.IsVisible)
             {
-                // The profile request is skipped while the Guide is visible, and then
-                // profileLoaded never becomes true, so the avatar thread keeps spinning and
-                // stillLoading() stays true.
+                // The profile is asked for once. While the Guide is visible the request waits,
+                // and the avatar thread calls this again until it is made.
+                profileRequested = true;
                 gamer.BeginGetProfile(new AsyncCallback(updateProfile), gamer);
             }
         }

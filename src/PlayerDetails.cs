@@ -91,6 +91,8 @@ namespace PuzzleFighter
             avatar = null;
             avatarImageLoaded = false;
             avatarAnimation = null;
+            if (avatarRenderer != null)
+                avatarRenderer.Dispose();
             avatarRenderer = null;
             avatarDesc = null;
             PlaceHolderText = "Press 'A' to Join";

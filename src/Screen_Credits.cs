@@ -13,6 +13,8 @@ namespace PuzzleFighter
     {
         private Texture2D credits;
         private Boolean complete;
+        // Set on a frame with no face button held; the screen ends only on a press after that.
+        private Boolean released;
 
         public Screen_Credits(ContentManager Content)
         {
@@ -41,19 +43,22 @@ namespace PuzzleFighter
 
         public void Update(GameTime gameTime)
         {
+            Boolean held = false;
             // PlayerIndex is an enum, so the loop covers controllers One through Four.
             for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
             {
-                // This checks the held state, not a fresh press, so a button still held from the
-                // previous screen ends this one at once.
                 if (GamePad.GetState(i).Buttons.B == ButtonState.Pressed ||
                    GamePad.GetState(i).Buttons.X == ButtonState.Pressed ||
                    GamePad.GetState(i).Buttons.Y == ButtonState.Pressed ||
                    GamePad.GetState(i).Buttons.A == ButtonState.Pressed)
                 {
-                    complete = true;
+                    held = true;
                 }
             }
+            // A button still held from the menu that opened this screen has to be let go first.
+            if (held && released)
+                complete = true;
+            released = !held;
         }
     }
 }

@@ -126,6 +126,8 @@ namespace PuzzleFighter
             complete = false;
             currentDisplay = 0;
             index = indexIn;
+            // the button that chose this screen is not a new press here
+            prev = GamePad.GetState(indexIn);
         }
 
         public void Draw(SpriteBatch spriteBatch)
@@ -183,10 +185,8 @@ namespace PuzzleFighter
         public void Update(GameTime gameTime)
         {
             // Button pressed, exit screen
-            if (GamePad.GetState(index).Buttons.B == ButtonState.Pressed || GamePad.GetState(index).Buttons.X == ButtonState.Pressed || GamePad.GetState(index).Buttons.Y == ButtonState.Pressed || GamePad.GetState(index).Buttons.A == ButtonState.Pressed)
+            if (GamePad.GetState(index).Buttons.B == ButtonState.Pressed && prev.Buttons.B == ButtonState.Released || GamePad.GetState(index).Buttons.X == ButtonState.Pressed && prev.Buttons.X == ButtonState.Released || GamePad.GetState(index).Buttons.Y == ButtonState.Pressed && prev.Buttons.Y == ButtonState.Released || GamePad.GetState(index).Buttons.A == ButtonState.Pressed && prev.Buttons.A == ButtonState.Released)
             {
-                // This tests the held state rather than a new press, so a button still down on
-                // entry ends the screen at once.
                 complete = true;
             }
             // Move display up or down restricted to 10 (or less) results displayed

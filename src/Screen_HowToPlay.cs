@@ -10,6 +10,8 @@ namespace PuzzleFighter
     class Screen_HowToPlay
     {
         bool complete;
+        // Set on a frame with no face button held; the screen ends only on a press after that.
+        bool released;
         Texture2D credits;
         public Screen_HowToPlay(ContentManager Content)
         {
@@ -37,6 +39,7 @@ namespace PuzzleFighter
 
         public void Update(GameTime gameTime)
         {
+            bool held = false;
             // A face button pressed on any of the four controllers closes the screen.
             for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
             {
@@ -45,9 +48,13 @@ namespace PuzzleFighter
                     || GamePad.GetState(i).Buttons.Y == ButtonState.Pressed
                     || GamePad.GetState(i).Buttons.A == ButtonState.Pressed)
                 {
-                    this.complete = true;
+                    held = true;
                 }
             }
+            // A button still held from the menu that opened this screen has to be let go first.
+            if (held && this.released)
+                this.complete = true;
+            this.released = !held;
         }
     }
 }

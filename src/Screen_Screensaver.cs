@@ -12,6 +12,8 @@ namespace PuzzleFighter
     {
         Grid grid;
         bool complete;
+        // Set on a frame with no face button held; the demo ends only on a press after that.
+        bool released;
 
         Point pointToMove;
         Random rand;
@@ -45,6 +47,7 @@ namespace PuzzleFighter
                 this.grid.rotate(true, this.pointToMove);
             }
 
+            bool held = false;
             // A face button pressed on any of the four controllers ends the demo.
             for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
             {
@@ -53,9 +56,13 @@ namespace PuzzleFighter
                     || GamePad.GetState(i).Buttons.Y == ButtonState.Pressed
                     || GamePad.GetState(i).Buttons.A == ButtonState.Pressed)
                 {
-                    this.complete = true;
+                    held = true;
                 }
             }
+            // A button still held from the menu that opened the demo has to be let go first.
+            if (held && this.released)
+                this.complete = true;
+            this.released = !held;
             
         }
 

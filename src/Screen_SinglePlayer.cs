@@ -379,6 +379,9 @@ namespace PuzzleFighter
                 avatarDesc = AvatarDescription.CreateRandom();
             }
 
+            // the renderer of the last game is released before a new one is built
+            if (avatarRenderer != null)
+                avatarRenderer.Dispose();
             avatarRenderer = new AvatarRenderer(avatarDesc, true);
 
             avatarAnimation.CurrentPosition = TimeSpan.Zero;

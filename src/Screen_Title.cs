@@ -286,9 +286,9 @@ namespace PuzzleFighter
                             break;
                         case 3://Recommend to friends
                             {
-                                // This assumes a gamer is signed in on storedIndex. The menu could
-                                // only be opened after a sign-in check on that pad.
-                                if (Gamer.SignedInGamers[storedIndex].IsSignedInToLive)
+                                // The gamer on storedIndex may have signed out since the menu
+                                // opened; then the Live warning is shown.
+                                if (Gamer.SignedInGamers[storedIndex] != null && Gamer.SignedInGamers[storedIndex].IsSignedInToLive)
                                 {
                                     Guide.ShowComposeMessage(storedIndex, recommend, null);
                                 }
@@ -328,15 +328,15 @@ namespace PuzzleFighter
                     showMenu = false;
                 }
             }
-            else if (GamePad.GetState(storedIndex).DPad.Down == ButtonState.Pressed && prev.DPad.Down == ButtonState.Released && showMenu ||
-                    (GamePad.GetState(storedIndex).ThumbSticks.Left.Y < -0.5 && prev.ThumbSticks.Left.Y >= -0.5))
+            else if ((GamePad.GetState(storedIndex).DPad.Down == ButtonState.Pressed && prev.DPad.Down == ButtonState.Released ||
+                    (GamePad.GetState(storedIndex).ThumbSticks.Left.Y < -0.5 && prev.ThumbSticks.Left.Y >= -0.5)) && showMenu)
             {
                 selection++;
                 if (selection >= Menu.Length)
                     selection = 0;
             }
-            else if (GamePad.GetState(storedIndex).DPad.Up == ButtonState.Pressed && prev.DPad.Up == ButtonState.Released && showMenu ||
-                    (GamePad.GetState(storedIndex).ThumbSticks.Left.Y > 0.5 && prev.ThumbSticks.Left.Y <= 0.5))
+            else if ((GamePad.GetState(storedIndex).DPad.Up == ButtonState.Pressed && prev.DPad.Up == ButtonState.Released ||
+                    (GamePad.GetState(storedIndex).ThumbSticks.Left.Y > 0.5 && prev.ThumbSticks.Left.Y <= 0.5)) && showMenu)
             {
                 selection--;
                 if (selection < 0)

@@ -19,9 +19,10 @@ namespace PuzzleFighter.Tests
         [Fact]
         public void HowToPlayAndCreditsStayUntilAFaceButton()
         {
+            // The A that chose the screen is held past the fade into it.
             using (GameRun run = AtTitle())
             {
-                run.Choose(3);
+                run.Choose(3, hold: 200);
                 run.Play("wait 300");
                 Assert.Equal(CuBlocks.ScreenState.HowToPlay, Screen(run));
                 run.Tap("One", "X");
@@ -29,7 +30,7 @@ namespace PuzzleFighter.Tests
             }
             using (GameRun run = AtTitle())
             {
-                run.Choose(4, extras: true);
+                run.Choose(4, extras: true, hold: 200);
                 run.Play("wait 300");
                 Assert.Equal(CuBlocks.ScreenState.Credits, Screen(run));
                 run.Tap("One", "B");
@@ -54,7 +55,7 @@ namespace PuzzleFighter.Tests
         {
             using (GameRun run = AtTitle())
             {
-                run.Choose(1, extras: true);
+                run.Choose(1, extras: true, hold: 30);
                 run.Play("wait 600");
                 Assert.Equal(CuBlocks.ScreenState.Screensaver, Screen(run));
                 run.Tap("One", "Y");
@@ -104,6 +105,18 @@ namespace PuzzleFighter.Tests
                 run.Choose(3, extras: true);
                 run.Until("guide: message box \"Live Profile Required\"");
                 Assert.DoesNotContain("compose", run.Output);
+            }
+            using (GameRun run = AtTitle())
+            {
+                run.Tap("One", "Start");
+                run.Play("signout One\nwait 3");
+                for (int i = 0; i < 4; i++)
+                    run.Tap("One", "Down");
+                run.Tap("One", "A");
+                for (int i = 0; i < 3; i++)
+                    run.Tap("One", "Down");
+                run.Tap("One", "A");
+                run.Until("guide: message box \"Live Profile Required\"");
             }
         }
 

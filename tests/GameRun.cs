@@ -30,6 +30,7 @@ namespace PuzzleFighter.Tests
                 GamePad.states[i] = new GamePadState();
                 Gamer.SignedInGamers.gamers[i] = null;
             }
+            Guide.visible = false;
             if (!keepSaves && Directory.Exists("SavedGames"))
                 Directory.Delete("SavedGames", true);
             Console.SetOut(output);
@@ -84,18 +85,18 @@ namespace PuzzleFighter.Tests
         }
 
         /// <summary>
-        /// Presses and releases the buttons with a few frames between.
+        /// Presses the buttons, holds them a few frames or that many, and releases them.
         /// </summary>
-        public void Tap(string pad, string buttons)
+        public void Tap(string pad, string buttons, int hold = 3)
         {
-            Play("press " + pad + " " + buttons + "\nwait 3\nrelease " + pad + " " + buttons + "\nwait 3");
+            Play("press " + pad + " " + buttons + "\nwait " + hold + "\nrelease " + pad + " " + buttons + "\nwait 3");
         }
 
         /// <summary>
         /// From the title with the menu closed, opens it and chooses the entry that many steps
-        /// down, in the Extras list when extras is set.
+        /// down, in the Extras list when extras is set, holding the last A that many frames.
         /// </summary>
-        public void Choose(int entry, bool extras = false)
+        public void Choose(int entry, bool extras = false, int hold = 3)
         {
             Tap("One", "Start");
             for (int i = 0; i < (extras ? 4 : 0); i++)
@@ -104,7 +105,7 @@ namespace PuzzleFighter.Tests
                 Tap("One", "A");
             for (int i = 0; i < entry; i++)
                 Tap("One", "Down");
-            Tap("One", "A");
+            Tap("One", "A", hold);
         }
 
         public T Field<T>(object owner, string name)

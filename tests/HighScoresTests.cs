@@ -41,7 +41,7 @@ namespace PuzzleFighter.Tests
             using (GameRun run = new GameRun(keepSaves: true))
             {
                 run.ToTitle();
-                run.Choose(2);
+                run.Choose(2, hold: 200);
                 run.Until("High Scores | Rank | Player | Date | Round | Score | 1 | Stinky Badger");
                 Assert.EndsWith("| 10 | Stinky Badger | " + System.DateTime.Now.ToShortDateString() + " | 0 | 250\n", run.Output);
                 run.Play("wait 20");

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -68,6 +70,25 @@ namespace PuzzleFighter.Tests
                     run.Tap("One", game == 0 ? "A" : "B");
                     run.Until(game == 0 ? "GET READY" : "CuBlocks | Press Start");
                 }
+            }
+        }
+
+        [Fact]
+        public void ThePlayerLoadsOnceTheGuideClosesAndKeepsItsSideOnReset()
+        {
+            using (GameRun run = new GameRun())
+            {
+                run.ToTitle();
+                Guide.visible = true;
+                Player player = new Player(PlayerIndex.One, Gamer.SignedInGamers[PlayerIndex.One], run.Game.Content, Vector2.Zero, null, null, true, 10, run.Game);
+                run.Play("wait 10");
+                Assert.True(player.stillLoading());
+                Guide.visible = false;
+                for (int i = 0; i < 1000 && player.stillLoading(); i++)
+                    System.Threading.Thread.Sleep(1);
+                Assert.False(player.stillLoading());
+                player.Reset(run.Game);
+                Assert.Equal(270f, run.Field<float>(player.getAvatar(), "facing"));
             }
         }
     }

@@ -40,8 +40,10 @@ namespace Microsoft.Xna.Framework.GamerServices
         public bool IsValid { get { return true; } }
     }
 
-    public class AvatarRenderer
+    public class AvatarRenderer : IDisposable
     {
+        bool disposed;
+
         public const int BoneCount = 71;
 
         public AvatarRenderer(AvatarDescription avatarDescription) { }
@@ -53,7 +55,16 @@ namespace Microsoft.Xna.Framework.GamerServices
         public Matrix Projection { get; set; }
         public bool IsLoaded { get { return true; } }
 
-        public void Draw(IList<Matrix> bones, AvatarExpression expression) { }
+        public void Draw(IList<Matrix> bones, AvatarExpression expression)
+        {
+            if (disposed)
+                throw new ObjectDisposedException("AvatarRenderer");
+        }
+
+        public void Dispose()
+        {
+            disposed = true;
+        }
     }
 
     public class AvatarAnimation : IAvatarAnimation

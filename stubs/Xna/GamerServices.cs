@@ -96,7 +96,10 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public static class Guide
     {
-        public static bool IsVisible { get { return false; } }
+        // The guide is never opened here; only a test's own call may set this.
+        internal static bool visible;
+
+        public static bool IsVisible { get { return visible; } }
 
         public static bool IsTrialMode { get { return true; } }
 
