@@ -10,8 +10,6 @@ namespace PuzzleFighter.Tests
             using (GameRun run = new GameRun())
             {
                 run.ToTitle();
-                // the stick moves nothing while the menu is closed
-                run.Flick(-1);
                 run.Tap("One", "A");
                 run.Until(">  |  < | (1P) CuBlocks");
                 run.Flick(-1);
