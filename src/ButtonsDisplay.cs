@@ -85,7 +85,7 @@ namespace PuzzleFighter
             {
                 // The unlock text is laid out right to left from the A icon: the text ends one
                 // offset before it, and the X icon sits just left of the text.
-                Vector2 measurePos = new Vector2(position.X - (int)(font.MeasureString(unlock).X + (CuBlocks.DefaultOffset)), position.Y);
+                Vector2 measurePos = new Vector2(position.X - (int)(font.MeasureString(unlock).X + CuBlocks.DefaultOffset), position.Y);
                 spriteBatch.DrawString(font, unlock, measurePos, Color.White, 0f, new Vector2(0), 1f, SpriteEffects.None, 0.3f);
                 measurePos.X -= imageSize;
                 if (!hideX)

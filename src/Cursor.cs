@@ -43,9 +43,9 @@ namespace PuzzleFighter
             // Clamped to gridSize - 2 so the two-tile-wide cursor never runs past the last row;
             // with gridSize 6 the top-left cell stays in 0..4.
             if(moveDown)
-                gridPos.Y = (int)(MathHelper.Clamp(gridPos.Y + 1, 0, gridSize - 2));
+                gridPos.Y = (int)MathHelper.Clamp(gridPos.Y + 1, 0, gridSize - 2);
             else
-                gridPos.Y = (int)(MathHelper.Clamp(gridPos.Y - 1, 0, gridSize - 2));
+                gridPos.Y = (int)MathHelper.Clamp(gridPos.Y - 1, 0, gridSize - 2);
 
             // Screen position is rebuilt from the grid cell, e.g. zero.Y 100, tileSize 32, row 3
             // gives 196.
@@ -55,9 +55,9 @@ namespace PuzzleFighter
         public void moveX(Boolean moveRight)
         {
             if (moveRight)
-                gridPos.X = (int)(MathHelper.Clamp(gridPos.X + 1, 0, gridSize - 2));
+                gridPos.X = (int)MathHelper.Clamp(gridPos.X + 1, 0, gridSize - 2);
             else
-                gridPos.X = (int)(MathHelper.Clamp(gridPos.X - 1, 0, gridSize - 2));
+                gridPos.X = (int)MathHelper.Clamp(gridPos.X - 1, 0, gridSize - 2);
 
             pos.X = zero.X + tileSize * gridPos.X;
         }

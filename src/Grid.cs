@@ -185,7 +185,7 @@ namespace PuzzleFighter
              * First Calculate the grid position.
              */
             gridPos = new Vector2(240, CuBlocks.BackBufferHeight / 2 - (SPRITE_SIZE * GRID_SIZE) / 2);
-            gridPos.X = gridPos.X - (CuBlocks.DefaultOffset);
+            gridPos.X = gridPos.X - CuBlocks.DefaultOffset;
             cursor = new Cursor(content.Load<Texture2D>("Misc\\cursor"), gridPos, SPRITE_SIZE, GRID_SIZE, Color.Red);
             playShatter = false;
             playPing = false;

@@ -253,9 +253,8 @@ namespace PuzzleFighter
             {
                 if (avatarImage != null)
                 {
-                    // These offsets centre the 760x428 avatar image horizontally on the panel.
+                    // This offset centres the 760x428 avatar image horizontally on the panel.
                     x = backGround.Width / 2 - 387;
-                    y = backGround.Height / 2 - 218;
 
                     spriteBatch.DrawString(normalFont, player.getName() + "\n" + player.getProfile().Motto, new Vector2(currentPos.X + offSet, currentPos.Y + offSet), Color.White,
                     0, new Vector2(0), 1, SpriteEffects.None, 0.4f);

@@ -52,7 +52,7 @@ namespace PuzzleFighter
             spriteBatch.DrawString(normalFont, text, new Vector2(x, y), Color.White, 0f, new Vector2(0), 1f, SpriteEffects.None, 0.40f);
             // The box is half an offset larger than the text on each side. It is drawn at depth
             // 0.41, behind the text at 0.40.
-            spriteBatch.Draw(textBackground, new Rectangle(x - CuBlocks.DefaultOffset / 2, y - CuBlocks.DefaultOffset / 2, (int)textSize.X + CuBlocks.DefaultOffset, (int)textSize.Y + CuBlocks.DefaultOffset), null, new Color((byte)0, (byte)0, (byte)0, (byte)(150)), 0f, new Vector2(0), SpriteEffects.None, 0.41f);
+            spriteBatch.Draw(textBackground, new Rectangle(x - CuBlocks.DefaultOffset / 2, y - CuBlocks.DefaultOffset / 2, (int)textSize.X + CuBlocks.DefaultOffset, (int)textSize.Y + CuBlocks.DefaultOffset), null, new Color(0, 0, 0, 150), 0f, new Vector2(0), SpriteEffects.None, 0.41f);
         }
 
         public void Update(GameTime gameTime)

@@ -278,15 +278,15 @@ namespace PuzzleFighter
            }
             
             // Centres the score text in its box using the font's measured size.
-            int xPos = time.Width / 2 - (int)(normalFont.MeasureString((player1.getScore()).ToString()).X / 2);
-            int yPos = time.Height / 2 - (int)(normalFont.MeasureString((player1.getScore()).ToString()).Y / 2);
+            int xPos = time.Width / 2 - (int)(normalFont.MeasureString(player1.getScore().ToString()).X / 2);
+            int yPos = time.Height / 2 - (int)(normalFont.MeasureString(player1.getScore().ToString()).Y / 2);
 
-            spriteBatch.DrawString(normalFont, (player1.getScore()).ToString(), new Vector2(start - (time.Width + CuBlocks.DefaultOffset * 2) + xPos, height + yPos), Color.Black, 0, new Vector2(0), 1f, SpriteEffects.None, 0.45f);
+            spriteBatch.DrawString(normalFont, player1.getScore().ToString(), new Vector2(start - (time.Width + CuBlocks.DefaultOffset * 2) + xPos, height + yPos), Color.Black, 0, new Vector2(0), 1f, SpriteEffects.None, 0.45f);
 
-            xPos = time.Width / 2 - (int)(normalFont.MeasureString((player2.getScore()).ToString()).X / 2);
-            yPos = time.Height / 2 - (int)(normalFont.MeasureString((player2.getScore()).ToString()).Y / 2);
+            xPos = time.Width / 2 - (int)(normalFont.MeasureString(player2.getScore().ToString()).X / 2);
+            yPos = time.Height / 2 - (int)(normalFont.MeasureString(player2.getScore().ToString()).Y / 2);
 
-            spriteBatch.DrawString(normalFont, (player2.getScore()).ToString(), new Vector2(start + (time.Width + CuBlocks.DefaultOffset * 2) + xPos, height + yPos), Color.Black, 0, new Vector2(0), 1f, SpriteEffects.None, 0.45f);
+            spriteBatch.DrawString(normalFont, player2.getScore().ToString(), new Vector2(start + (time.Width + CuBlocks.DefaultOffset * 2) + xPos, height + yPos), Color.Black, 0, new Vector2(0), 1f, SpriteEffects.None, 0.45f);
 
             // start is reused here as the text width, for centring the seconds count.
             start = (int)normalFontLarge.MeasureString(currentTime.Seconds.ToString()).X;

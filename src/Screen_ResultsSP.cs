@@ -139,7 +139,6 @@ namespace PuzzleFighter
 
             stringHeight = (int)Header.MeasureString(winningText).Y;
 
-            int winnerBarStartY = CuBlocks.BackBufferHeight / 2 - stringHeight / 2;
             TitleBarArea = new Rectangle(0, CuBlocks.BackBufferHeight / 2, CuBlocks.BackBufferWidth, 0);
             completed = false;
             showWinner = false;
@@ -287,7 +286,6 @@ namespace PuzzleFighter
         {
             spriteBatch.Draw(TitleBar, TitleBarArea, null, new Color(0, 0, 0, 180), 0, new Vector2(0), SpriteEffects.None, 0.41f);
             int strWidth = (int)Header.MeasureString(winningText).X;
-            int strHeight = (int)Header.MeasureString(winningText).Y;
 
             if (showWinner)
             {

@@ -315,7 +315,7 @@ namespace PuzzleFighter
                     }
                 }
             }
-            else if ((GamePad.GetState(storedIndex).Buttons.B == ButtonState.Pressed && prev.Buttons.B == ButtonState.Released && !buttonPressed && showMenu))
+            else if (GamePad.GetState(storedIndex).Buttons.B == ButtonState.Pressed && prev.Buttons.B == ButtonState.Released && !buttonPressed && showMenu)
             {
                 if (Menu == subMenu)
                 {
@@ -404,7 +404,7 @@ namespace PuzzleFighter
             if (showTitle)
             {
                 //Box
-                spriteBatch.Draw(TitleBar, new Rectangle(currentPos.X, currentPos.Y + titleOffset, currentPos.Width, currentPos.Height), null, new Color((byte)0, (byte)0, (byte)0, (byte)(150)), 0f, new Vector2(0), SpriteEffects.None, 0.41f);
+                spriteBatch.Draw(TitleBar, new Rectangle(currentPos.X, currentPos.Y + titleOffset, currentPos.Width, currentPos.Height), null, new Color(0, 0, 0, 150), 0f, new Vector2(0), SpriteEffects.None, 0.41f);
                 //Title
                 int width = (int)commitedFont.MeasureString(title).X;
                 spriteBatch.DrawString(commitedFont, title, new Vector2((CuBlocks.BackBufferWidth / 2) - (width / 2), currentPos.Y + titleOffset), Color.White, 0f, new Vector2(0), 1f, SpriteEffects.None, 0.40f);

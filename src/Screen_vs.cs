@@ -103,7 +103,6 @@ namespace PuzzleFighter
             back = false;
 
             int offset = 50;
-            int yHeight = CuBlocks.BackBufferHeight / 2 - playerDetailsBackground.Height / 2 + 40;
             player1Details.Reset(-playerDetailsBackground.Width, offset);
             player2Details.Reset(CuBlocks.BackBufferWidth, CuBlocks.BackBufferWidth - playerDetailsBackground.Width - offset);
 
