@@ -68,7 +68,7 @@ namespace PuzzleFighter
         /// <summary>
         /// Chooses where a finished Clap or Cry goes: true leads to Wave, false to Mad.
         /// </summary>
-        private bool nextAngry;
+        private bool wasAngry;
 
         Texture2D avatarImage;
 
@@ -205,7 +205,7 @@ namespace PuzzleFighter
         {
             // Marks that Mad was the last taunt, so the next finished Clap or Cry switches to
             // Wave.
-            nextAngry = true;
+            wasAngry = true;
             angry.CurrentPosition = TimeSpan.Zero;
             blendedAnimation.Play(angry);
             currentType = AnimationType.Mad;
@@ -215,7 +215,7 @@ namespace PuzzleFighter
         {
             // Marks that Wave was the last taunt, so the next finished Clap or Cry switches to
             // Mad.
-            nextAngry = false;
+            wasAngry = false;
             wave.CurrentPosition = TimeSpan.Zero;
             blendedAnimation.Play(wave);
             currentType = AnimationType.Wave;
@@ -378,7 +378,7 @@ namespace PuzzleFighter
 
         private void switchAngry()
         {
-            if (this.nextAngry)
+            if (this.wasAngry)
             {
                 setWave();
             }

@@ -504,7 +504,7 @@ namespace PuzzleFighter
                     {
                         gems[x, y].setTopLeft();
                         bool alreadyPlayed = true;
-                        bool ragtimeBreak = true;
+                        bool nextRowMatches = true;
                         //Widen the square
                         int width = 1;
                         // Grows the square to the right one column at a time, as long as both rows
@@ -534,16 +534,16 @@ namespace PuzzleFighter
                         // every cell across the current width matches and is unclaimed. The loop
                         // stops at the first row that fails or at the bottom edge, where y +
                         // height == GRID_SIZE is checked before indexing.
-                        while (ragtimeBreak)
+                        while (nextRowMatches)
                         {
                             for (int i = 0; i < gems[x, y].getGridSquaresWidth(); i++)
                             {
                                 if (y + height == GRID_SIZE || gems[x + i, y + height].getColour() != gems[x, y].getColour() || gems[x+i,y+height].isAccountedFor())
                                 {
-                                    ragtimeBreak = false;
+                                    nextRowMatches = false;
                                 }
                             }
-                            if (ragtimeBreak == true)
+                            if (nextRowMatches == true)
                             {
                                 for (int i = 0; i < gems[x, y].getGridSquaresWidth(); i++)
                                 {
@@ -746,7 +746,7 @@ namespace PuzzleFighter
         /// </summary>
         private bool moveCurser(PlayerIndex index)
         {
-            bool committed = false;
+            bool rotated = false;
             // Buttons fire only on the press edge, compared with prev, which is stored at the end
             // of Update. Left shoulder, B and X rotate counter-clockwise; right shoulder, A and Y
             // rotate clockwise. Only one rotation can happen per frame.
@@ -754,14 +754,14 @@ namespace PuzzleFighter
                 || GamePad.GetState(index).Buttons.B == ButtonState.Pressed && prev.Buttons.B == ButtonState.Released && cursor != null
                 || GamePad.GetState(index).Buttons.X == ButtonState.Pressed && prev.Buttons.X == ButtonState.Released && cursor != null)
             {
-                committed = true;
+                rotated = true;
                 rotate(false, cursor.getGridPos());
             }
             else if (GamePad.GetState(index).Buttons.RightShoulder == ButtonState.Pressed && prev.Buttons.RightShoulder == ButtonState.Released && cursor != null
                 || GamePad.GetState(index).Buttons.A == ButtonState.Pressed && prev.Buttons.A == ButtonState.Released && cursor != null
                 || GamePad.GetState(index).Buttons.Y == ButtonState.Pressed && prev.Buttons.Y == ButtonState.Released && cursor != null)
             {
-                committed = true;
+                rotated = true;
                 rotate(true, cursor.getGridPos());
             }
             moveAnalog(index);
@@ -781,7 +781,7 @@ namespace PuzzleFighter
             {
                 cursor.moveX(true);
             }
-            return committed;
+            return rotated;
             
         }
         /// <summary>
@@ -913,7 +913,7 @@ namespace PuzzleFighter
 
         public bool Update(PlayerIndex index, GameTime gameTime, bool committed, bool gameOver)
         {
-            bool boolCommitted = false;
+            bool rotated = false;
             // This overload scans before moving blocks, while the other Update moves blocks first.
             if (scanForNewConnections && !hasMovingBlocks())
             {
@@ -925,7 +925,7 @@ namespace PuzzleFighter
             // overload needs a grid built with a cursor.
             if (gems[cursor.getGridPos().X, cursor.getGridPos().Y] != null && !gems[cursor.getGridPos().X, cursor.getGridPos().Y].moving() && !committed && !gameOver)
                 if(cursor != null)
-                    boolCommitted = moveCurser(index);
+                    rotated = moveCurser(index);
             moveBlocks();
             if (playPing == true)
             {
@@ -944,7 +944,7 @@ namespace PuzzleFighter
 
             // Saved last so that next frame's edge checks compare against this frame.
             prev = GamePad.GetState(index);
-            return boolCommitted;
+            return rotated;
         }
 
         /// <summary>

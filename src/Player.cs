@@ -463,7 +463,7 @@ namespace PuzzleFighter
 
         public bool Update(GameTime gameTime, bool gameOver)
         {
-            bool reachedTop = grid.Update(playerIndex, gameTime, committed, gameOver);
+            bool rotated = grid.Update(playerIndex, gameTime, committed, gameOver);
 
             // turn off vib if no longer commited
             if (committed == false && vibrate == true)
@@ -475,7 +475,7 @@ namespace PuzzleFighter
             // save the state of the gamepad
             prev = GamePad.GetState(playerIndex);
 
-             return reachedTop;
+             return rotated;
         }
 
         #endregion Update

@@ -18,7 +18,7 @@ namespace PuzzleFighter
     class Screen_Highscores
     {
         // Present highscore information
-        private Texture2D credits;          // Background texture
+        private Texture2D background;       // Background texture
         private bool complete;              // Exit condition
         private SpriteFont normalFont;      // Normal font
         private string[,] results;          // All result data
@@ -42,7 +42,7 @@ namespace PuzzleFighter
         {
             headerFont = headerFontIn;
             complete = false;
-            credits = Content.Load<Texture2D>("Backgrounds\\HighScores");
+            background = Content.Load<Texture2D>("Backgrounds\\HighScores");
             onlineHighScores = onlineHighScoresIn;
             normalFont = normalFontIn;
             populateResults();            
@@ -139,7 +139,7 @@ namespace PuzzleFighter
             currentY = 50;
 
             // Draw in backgrund
-            spriteBatch.Draw(credits, Vector2.Zero, null, Color.White, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 1.0f);
+            spriteBatch.Draw(background, Vector2.Zero, null, Color.White, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 1.0f);
 
             // Draw title
             spriteBatch.DrawString(headerFont, title, new Vector2(currentX, currentY), Color.White, 0.0f, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0.4f);

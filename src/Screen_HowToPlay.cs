@@ -12,13 +12,13 @@ namespace PuzzleFighter
         bool complete;
         // Set on a frame with no face button held; the screen ends only on a press after that.
         bool released;
-        Texture2D credits;
+        Texture2D background;
         public Screen_HowToPlay(ContentManager Content)
         {
             this.complete = false;
             // The image is loaded once here; reset only clears the flag, so the screen can be
             // shown again without loading it again.
-            this.credits = Content.Load<Texture2D>("Backgrounds\\HowToPlay");
+            this.background = Content.Load<Texture2D>("Backgrounds\\HowToPlay");
         }
 
         public bool isComplete()
@@ -33,7 +33,7 @@ namespace PuzzleFighter
 
         public void Draw(SpriteBatch spriteBatch)
         {
-            spriteBatch.Draw(this.credits, new Vector2(0), null, Color.White,
+            spriteBatch.Draw(this.background, new Vector2(0), null, Color.White,
                 0, new Vector2(0), 1, SpriteEffects.None, 1);
         }
 

@@ -34,7 +34,7 @@ namespace PuzzleFighter
         GamePadState prev;
         PlayerIndex storedIndex;
         string NextAction, title, subTitle;
-        string curser = "> ", curser2 = " <";
+        string cursorLeft = "> ", cursorRight = " <";
         ButtonsDisplay buttons;
         OnlineHighScores onlineHighScores;
         CuBlocks root;
@@ -433,8 +433,8 @@ namespace PuzzleFighter
                         if (selection == i)
                         {
                             color = Color.Yellow;
-                            spriteBatch.DrawString(normalFont, curser, new Vector2(width - normalFont.MeasureString(curser).X, menuYOffset), color, 0f, new Vector2(0), 1f, SpriteEffects.None, 0.40f);
-                            spriteBatch.DrawString(normalFont, curser2, new Vector2(width + normalFont.MeasureString(Menu[i]).X, menuYOffset), color, 0f, new Vector2(0), 1f, SpriteEffects.None, 0.40f);
+                            spriteBatch.DrawString(normalFont, cursorLeft, new Vector2(width - normalFont.MeasureString(cursorLeft).X, menuYOffset), color, 0f, new Vector2(0), 1f, SpriteEffects.None, 0.40f);
+                            spriteBatch.DrawString(normalFont, cursorRight, new Vector2(width + normalFont.MeasureString(Menu[i]).X, menuYOffset), color, 0f, new Vector2(0), 1f, SpriteEffects.None, 0.40f);
                         }
 
                         spriteBatch.DrawString(normalFont, Menu[i], new Vector2(width, menuYOffset), color, 0f, new Vector2(0), 1f, SpriteEffects.None, 0.40f);

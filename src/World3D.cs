@@ -126,16 +126,16 @@ namespace PuzzleFighter
             
             currentMove = 0;
 
-            int tempDamage = attacker.getScore();
+            int damageLeft = attacker.getScore();
             int count = 0;
 
             // Deals the score out round-robin over six slots, so a score of 14 gives 3,3,2,2,2,2
             // and a score of 4 gives 1,1,1,1,0,0. A score of zero leaves every slot empty, and a
             // negative score would never reach zero here.
-            while(tempDamage != 0){
+            while(damageLeft != 0){
                 damageToDo[count]++;
                 count++;
-                tempDamage--;
+                damageLeft--;
 
                 if(count == damageToDo.Length)
                     count = 0;

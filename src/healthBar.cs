@@ -36,8 +36,8 @@ namespace PuzzleFighter
                 int x = (int)(pos.X + gamerPic.Width) + 5;
                 // Despite its name, this is the text height, used to centre the name vertically
                 // against the picture.
-                int textLength = (int)font.MeasureString(name).Y;
-                int yOffSet = gamerPic.Height / 2 - textLength / 2;
+                int textHeight = (int)font.MeasureString(name).Y;
+                int yOffSet = gamerPic.Height / 2 - textHeight / 2;
 
                 spriteBatch.Draw(gamerPic, pos, null, Color.White, 0, new Vector2(0), 1, SpriteEffects.None, 0.46f);
                 // The name is drawn at the same x where the segments start.
@@ -65,8 +65,8 @@ namespace PuzzleFighter
                 // Starts half a picture width left of pos.X.
                 int x = (int)pos.X - gamerPic.Width / 2;
                 int textLength = (int)font.MeasureString(name).X;
-                int yEnd = (int)font.MeasureString(name).Y;
-                int yOffSet = gamerPic.Height / 2 - yEnd / 2;
+                int textHeight = (int)font.MeasureString(name).Y;
+                int yOffSet = gamerPic.Height / 2 - textHeight / 2;
 
                 for (int i = 0; i < maxHealth; i++)
                 {
